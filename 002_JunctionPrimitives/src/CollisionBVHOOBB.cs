@@ -81,12 +81,12 @@ namespace Junction.Primitives
 		{
 		}
 		/// <summary>
-		/// Makes a single leaf with no cached world box; MyOOBB stays default until Transform or
-		/// TransformNode runs.
+		/// Makes a single leaf whose cached world box starts as the given box.
 		/// </summary>
 		public CollisionBVHOOBB(OOBB bs)
 		{
 			_bbx = bs;
+			_transbx = bs;
 			_IsLeaf = true;
 		}
 		public CollisionBVHOOBB(OOBB bbx, int depth, int MaxTraversalDepth, float MinLeafNodeSize)
@@ -113,9 +113,10 @@ namespace Junction.Primitives
         //
         public void Transform(Matrix m)
         {
-            // Recurses through the whole tree, which keeps every node's MyOOBB in step with m, but
-            // _lastTrans is not updated here.
+            // Recurses through the whole tree, which keeps every node's MyOOBB in step with m, and
+            // records m for TransformNode.
             OOBB.Transform(ref _bbx, ref m, out _transbx);
+            _lastTrans = m;
 
             if (_L != null)
             {

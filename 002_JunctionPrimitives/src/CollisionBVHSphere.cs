@@ -171,12 +171,12 @@ namespace Junction.Primitives
         }
 
         /// <summary>
-        /// Transforms the whole subtree eagerly. This does not update _lastTrans, so a later
-        /// TransformNode call with an older matrix may skip work and return this sphere.
+        /// Transforms the whole subtree eagerly and records m for TransformNode.
         /// </summary>
         public void Transform(Matrix m)
         {
             _transbs = _bs.Transform(m);
+            _lastTrans = m;
 
             if (_LUF != null)
             {
@@ -246,7 +246,7 @@ namespace Junction.Primitives
                 {
                     newbs = new BoundingSphere(center, radius);
                     bool boundIntersect = t.Intersects(newbs);
-                    bool containstrianglecenter = newbs.Contains(t.P0);
+                    bool containstrianglecenter = newbs.Contains(t.P0) != ContainmentType.Disjoint;
 
                     if (boundIntersect)
                     {
@@ -710,12 +710,13 @@ namespace Junction.Primitives
 
         /// <summary>
         /// Deep-copies the structure and spheres. The constructor recomputes IsLeaf from radius and
-        /// depth, which can differ from the source after AddTriangle collapsed or emptied a node.
-        /// The triangle count and the transform cache are not copied.
+        /// depth, so it is overwritten to keep nodes that AddTriangle collapsed or emptied as
+        /// leaves. The triangle count and the transform cache are not copied.
         /// </summary>
         public CollisionBVHSphere Clone()
         {
             CollisionBVHSphere bvh = new CollisionBVHSphere(this._Name, this._bs, this._depth, this.MaxTraversalDepth, this.MinLeafNodeSize);
+            bvh._IsLeaf = this._IsLeaf;
 
             if (_LUF != null)
             {

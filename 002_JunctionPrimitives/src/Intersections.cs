@@ -121,10 +121,8 @@ namespace Junction.Primitives
             {
                 float n1 = ((x4 - x3) * (y1 - y3) - (y4 - y3) * (x1 - x3)) / d;
                 float n2 = ((x2 - x1) * (y1 - y3) - (y2 - y1) * (x1 - x3)) / d;
-                // Only n1, the parameter on the first line (p3, p4), is range-checked. n2, the
-                // parameter on the line through p1 and p2, is computed but not tested, so this is
-                // a segment-versus-infinite-line test.
-                if (n1 >= 0 && n1 <= 1)
+                // Both parameters must lie on their segments for the segments to cross.
+                if (n1 >= 0 && n1 <= 1 && n2 >= 0 && n2 <= 1)
                     result = true;
             }
 
@@ -177,11 +175,10 @@ namespace Junction.Primitives
         /// <returns>Intersection point, or null if none.</returns>
         public static Vector3? LineSegment_Sphere(Ray ray, float len, BoundingSphere s)
         {
-            // len is not used. Any hit along the infinite ray is returned, even one past the
-            // segment's length.
+            // A hit beyond len lies past the segment's end and is no hit.
             float? rayInt = ray.Intersects(s);
 
-            if (rayInt.HasValue)
+            if (rayInt.HasValue && rayInt.Value <= len)
             {
                 Vector3 iPt = ray.Position + rayInt.Value * ray.Direction;
                 return iPt;
@@ -712,10 +709,9 @@ namespace Junction.Primitives
                 b.HalfDims.Y * Math.Abs(Vector3.Dot(p.Normal, b.Up)) +
                 b.HalfDims.Z * Math.Abs(Vector3.Dot(p.Normal, b.Forward));
 
-            // s is the signed distance from the center to the plane. It uses Normal·X - D, so it
-            // follows the sign convention where the plane holds points with Normal·X = D. XNA's
-            // Plane instead uses Normal·X + D = 0.
-            float s = Vector3.Dot(p.Normal, b.Center) - p.D;
+            // s is the signed distance from the center to the plane, in XNA's convention where the
+            // plane holds the points with Normal·X + D = 0.
+            float s = Vector3.Dot(p.Normal, b.Center) + p.D;
             return Math.Abs(s) <= r;
         }
         /// <summary>
@@ -1175,15 +1171,14 @@ namespace Junction.Primitives
         {
             float s; float t; // segment parameters
             Vector3 c1; Vector3 c2; // intersection points
-            // The ray is turned into a segment whose far end is Direction * float.MaxValue. Any
-            // direction component above 1 in size overflows to infinity, so the segment math
-            // depends on the ray's direction magnitude.
+            // The ray is turned into a segment whose far end is Direction * 1e12. Its squared
+            // length must stay finite, so the segment math does not overflow to NaN.
             float a = ClosestPtSegmentSegment(Ray.Position,
-                Ray.Position + Ray.Direction * float.MaxValue, capsule2.P0,
+                Ray.Position + Ray.Direction * 1e12f, capsule2.P0,
                 capsule2.P1, out s, out t, out c1, out c2);
             float r = 0.0f + capsule2.Radius;
             // The value returned is s, the parameter along that huge segment, not a world
-            // distance. For example, s = 0.5 means halfway to Direction * float.MaxValue.
+            // distance. For example, s = 0.5 means halfway to Direction * 1e12.
             if (a <= r * r)
                 return s;
             

@@ -74,16 +74,15 @@ namespace Junction.Primitives
             Verticies(out v);
             p = new Plane[6];
 
-            float D = Vector3.Distance(Vector3.Zero, Center);
             Plane plane = new Plane(v[0], v[1], v[2]);
             p[0] = new Plane(-Forward, -3f);
-            p[0] = new Plane(-Right, D);
-            p[1] = new Plane(-Up, D);
-            p[2] = new Plane(-Forward, D);
+            p[0] = new Plane(-Right, Vector3.Dot(Right, Center) - HalfDims.X);
+            p[1] = new Plane(-Up, Vector3.Dot(Up, Center) - HalfDims.Y);
+            p[2] = new Plane(-Forward, Vector3.Dot(Forward, Center) - HalfDims.Z);
 
-            p[3] = new Plane(Right, D);
-            p[4] = new Plane(Up, D);
-            p[5] = new Plane(Forward, D);
+            p[3] = new Plane(Right, -Vector3.Dot(Right, Center) - HalfDims.X);
+            p[4] = new Plane(Up, -Vector3.Dot(Up, Center) - HalfDims.Y);
+            p[5] = new Plane(Forward, -Vector3.Dot(Forward, Center) - HalfDims.Z);
         }
 
         /// <summary>
@@ -133,7 +132,7 @@ namespace Junction.Primitives
 
         public ContainmentType Contains(Vector3 v)
         {
-            return ContainmentType.Contains;
+            return Intersections.SqDistPointOBB(v, this) > 0 ? ContainmentType.Disjoint : ContainmentType.Contains;
         }
 
         /// <summary>

@@ -11,7 +11,7 @@ namespace Junction.Library
         #region MEMBERS
         // internals
         private float _ElapsedMS;
-        private float _TotalMS;
+        protected float _TotalMS;
         private float _Fraction;
         private bool _IsActive;
         /// <summary>

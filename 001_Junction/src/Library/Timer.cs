@@ -29,7 +29,7 @@ namespace Junction.Library
         public void Add(float TimeoutMS) {
             // While running, extends the deadline in place. Otherwise it restarts with the new
             // timeout.
-            if (this.IsActive) { this.Parts[0] += TimeoutMS; } else { this.Reset(new float[] { TimeoutMS }); }
+            if (this.IsActive) { this.Parts[0] += TimeoutMS; _TotalMS = Duration; } else { this.Reset(new float[] { TimeoutMS }); }
         }
 
     }

@@ -2,7 +2,6 @@ using Microsoft.Xna.Framework;
 using Junction;
 using Junction.Library.ProceduralModel.Structures;
 using System;
-using Junction.Library.ProceduralModel.Recipes;
 
 
 namespace Junction.ProceduralModel

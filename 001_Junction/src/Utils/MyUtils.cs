@@ -728,6 +728,7 @@ namespace Junction.Utils
 		}
 		public static void RenderFor3D(GraphicsDevice GraphicsDevice)
 		{
+			RenderState.RevertDefault(GraphicsDevice);
 		}
 	}
 	

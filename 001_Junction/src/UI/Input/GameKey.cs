@@ -267,6 +267,7 @@ namespace Junction.UI.Input {
             }
 
             // Normal key states
+            _OldIsDown = _IsDown;
             _IsDown = IsInputDown(ref kbs, ref gps);
             // Pressed is true only on the frame the input changes from up to down, so the old
             // states must come from the previous frame.

@@ -17,16 +17,14 @@ namespace Junction.Library.ProceduralModel.Structures
         public Vector3 BiNormal;
 
         /// <summary>
-        /// Offsets are cumulative byte sizes: 12 for a Vector3 and 8 for a Vector2. Binormal is
-        /// declared at 32 ahead of Tangent at 44, the reverse of the field order. The struct's
-        /// memory layout therefore puts Tangent's data under the Binormal usage.
+        /// Offsets are cumulative byte sizes: 12 for a Vector3 and 8 for a Vector2, in field order.
         /// </summary>
         public static readonly VertexDeclaration VertexDeclaration = new VertexDeclaration(new VertexElement[] { 
                 new VertexElement( 0, VertexElementFormat.Vector3, VertexElementUsage.Position, 0),
                 new VertexElement(12, VertexElementFormat.Vector2, VertexElementUsage.TextureCoordinate, 0),
                 new VertexElement(20, VertexElementFormat.Vector3, VertexElementUsage.Normal, 0),
-                new VertexElement(32, VertexElementFormat.Vector3, VertexElementUsage.Binormal, 0),
-                new VertexElement(44, VertexElementFormat.Vector3, VertexElementUsage.Tangent, 0)
+                new VertexElement(32, VertexElementFormat.Vector3, VertexElementUsage.Tangent, 0),
+                new VertexElement(44, VertexElementFormat.Vector3, VertexElementUsage.Binormal, 0)
             } 
             );
         VertexDeclaration IVertexType.VertexDeclaration { 
