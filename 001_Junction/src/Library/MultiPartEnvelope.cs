@@ -100,9 +100,9 @@ namespace Junction.Library
         {
             if (!_IsActive) return ;
             _ElapsedMS += ElapsedFrameMS;
-            // Advances past every boundary crossed this frame, so a large step may skip whole
+            // Advances past every boundary reached this frame, so a large step may skip whole
             // parts.
-            while (PartIdx < Parts.Length && _ElapsedMS > Parts[PartIdx])
+            while (PartIdx < Parts.Length && _ElapsedMS >= Parts[PartIdx])
             {
                 PartIdx++;
             }

@@ -26,12 +26,12 @@ namespace Junction.Tests.Primitives
         public void AddWords_KeepsFirstAppearanceOnly()
         {
             List<string> words = new List<string> { "alpha" };
-            Junction.Primitives.Utils.AddWords(ref words, "beta, alpha  beta\tgamma");
+            global::Junction.Primitives.Utils.AddWords(ref words, "beta, alpha  beta\tgamma");
             Assert.Equal(new List<string> { "alpha", "beta", "gamma" }, words);
-            Junction.Primitives.Utils.AddWords(ref words, "");
-            Junction.Primitives.Utils.AddWords(ref words, "...");
+            global::Junction.Primitives.Utils.AddWords(ref words, "");
+            global::Junction.Primitives.Utils.AddWords(ref words, "...");
             Assert.Equal(3, words.Count);
-            Junction.Primitives.Utils.AddWords(ref words, "x2");
+            global::Junction.Primitives.Utils.AddWords(ref words, "x2");
             Assert.Equal("x2", words[3]);
         }
     }
