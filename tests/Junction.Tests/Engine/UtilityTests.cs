@@ -7,7 +7,7 @@ using Junction.Utils;
 using Microsoft.Xna.Framework;
 using Xunit;
 
-namespace Junction.Tests.Game
+namespace Junction.Tests.Engine
 {
     public class CoefficientTests
     {

@@ -5,7 +5,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
-namespace Junction.Tests.Game
+namespace Junction.Tests.Engine
 {
     public class GameKeyTests
     {

@@ -5,7 +5,7 @@ using Junction.Library.Library;
 using Microsoft.Xna.Framework;
 using Xunit;
 
-namespace Junction.Tests.Game
+namespace Junction.Tests.Engine
 {
     public class RectangleLayoutTests
     {

@@ -9,7 +9,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Xunit;
 
-namespace Junction.Tests.Game
+namespace Junction.Tests.Engine
 {
     public class LineHelperTests
     {
