@@ -124,29 +124,23 @@ namespace Junction.Tests.Primitives
             Assert.Equal(8, tree.ListLeafSpheres(moved).FindAll(b => b.Center.X > 98).Count);
         }
 
-        [Fact]
-        public void Transform_OfALeafIsSeenByLaterQueries()
+        static float? Nearest(CollisionBVHOOBB tree, Ray ray, Matrix w)
         {
-            CollisionBVHOOBB leaf = new CollisionBVHOOBB(new OOBB(new BoundingBox(-Vector3.One, Vector3.One)));
-            leaf.Transform(Matrix.CreateTranslation(100, 0, 0));
-            Ray ray = new Ray(new Vector3(0, 0, -10), Vector3.Backward);
-            Matrix identity = Matrix.Identity;
             float? distance = null;
             OOBB hit = default(OOBB);
-            CollisionBVHOOBB.IntersectsNearest(ref ray, ref leaf, ref identity, ref distance, ref hit);
-            Assert.Equal(9f, distance.Value, 4);
+            CollisionBVHOOBB.IntersectsNearest(ref ray, ref tree, ref w, ref distance, ref hit);
+            return distance;
         }
 
         [Fact]
-        public void LeafFromABox_HasItsWorldBox()
+        public void Leaf_HasItsWorldBoxAndKeepsTrackOfTransforms()
         {
             CollisionBVHOOBB leaf = new CollisionBVHOOBB(new OOBB(new BoundingBox(new Vector3(-1, 4, -1), new Vector3(1, 6, 1))));
-            Ray ray = new Ray(new Vector3(0, 5, -10), Vector3.Backward);
-            Matrix identity = Matrix.Identity;
-            float? distance = null;
-            OOBB hit = default(OOBB);
-            CollisionBVHOOBB.IntersectsNearest(ref ray, ref leaf, ref identity, ref distance, ref hit);
-            Assert.Equal(9f, distance.Value, 4);
+            Assert.Equal(9f, Nearest(leaf, new Ray(new Vector3(0, 5, -10), Vector3.Backward), Matrix.Identity).Value, 4);
+
+            CollisionBVHOOBB moved = new CollisionBVHOOBB(new OOBB(new BoundingBox(-Vector3.One, Vector3.One)));
+            moved.Transform(Matrix.CreateTranslation(100, 0, 0));
+            Assert.Equal(9f, Nearest(moved, new Ray(new Vector3(0, 0, -10), Vector3.Backward), Matrix.Identity).Value, 4);
         }
 
         [Fact]
