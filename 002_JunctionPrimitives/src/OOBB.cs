@@ -96,8 +96,7 @@ namespace Junction.Primitives
             Vector3 scale;
             Quaternion rotation;
             Vector3 translation;
-            // Only the rotation is kept for the axes, and HalfDims is copied unchanged, so any
-            // scale in m moves the centre but does not resize the box.
+            // Only the rotation is kept for the axes, and the scale in m resizes HalfDims.
             m.Decompose(out scale, out rotation, out translation);
 
             Vector3 C;
@@ -113,7 +112,7 @@ namespace Junction.Primitives
             Vector3 F;
             Vector3.Transform(ref obb.Forward, ref rotation, out F);
 
-            result.HalfDims = obb.HalfDims;
+            result.HalfDims = obb.HalfDims * scale;
             result.Center = C;
             result.Right = R;
             result.Up = U;

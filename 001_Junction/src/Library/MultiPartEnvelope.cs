@@ -134,7 +134,8 @@ namespace Junction.Library
         {
             if (!_IsActive) return;
             // Jumps straight to the end so Elapsed fires now.
-            Update(_TotalMS - _ElapsedMS);
+            _ElapsedMS = _TotalMS;
+            Update(0f);
         }
 
         public void Update(GameTime gameTime)

@@ -32,7 +32,7 @@ namespace Junction.Utils {
 		
 		/// <summary>
 		/// Alpha is 0 while waiting, rises from 0 to 1 during fade in, stays at 1 while sustained,
-		/// then falls from 1 to 0. Any other PartIdx leaves the last alpha in place.
+		/// then falls from 1 to 0. Once ended, alpha is 0.
 		/// </summary>
 		public override void Update (float ElapsedMS)
 		{
@@ -45,6 +45,8 @@ namespace Junction.Utils {
 				_FractionAlpha = 1;
 			} else if (IsFadingOut) {
 				_FractionAlpha = 1 - Fraction;			
+			} else {
+				_FractionAlpha = 0;
 			}
 		}
 		

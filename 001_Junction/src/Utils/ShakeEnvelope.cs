@@ -16,7 +16,7 @@ namespace Junction.Utils
         private const float SHAKE_MAGNITUDE_FACTOR = 0.05f;
         Vector3 _ShakeOffset = Vector3.Zero;
         /// <summary>
-        /// Used until Reset or Add sets a magnitude.
+        /// Set by the constructor, Reset or Add.
         /// </summary>
         float _ShakeMagnitude = 0.02f;
 
@@ -25,6 +25,7 @@ namespace Junction.Utils
         public ShakeEnvelope(float DurationMS, float MagnitudeFactor)
         {
             _Random = new System.Random(MyUtils.RndSeed());
+            Reset(DurationMS, MagnitudeFactor);
         }
 
         /// <summary>

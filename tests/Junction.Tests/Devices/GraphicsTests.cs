@@ -131,6 +131,7 @@ namespace Junction.Tests.Devices
 
             Assert.True(Intersections.ModelOOBB_ModelOOOB(a, Matrix.Identity, b, Matrix.CreateTranslation(1.9f, 0, 0)));
             Assert.False(Intersections.ModelOOBB_ModelOOOB(a, Matrix.Identity, b, Matrix.CreateTranslation(2.2f, 0, 0)));
+            Assert.True(Intersections.ModelOOBB_ModelOOOB(a, Matrix.CreateScale(3), b, Matrix.CreateTranslation(3.5f, 0, 0)));
             // Turned 45 degrees, b's corner reaches 1.41 toward a.
             Assert.True(Intersections.ModelOOBB_ModelOOOB(a, Matrix.Identity, b, Matrix.CreateRotationY(MathHelper.PiOver4) * Matrix.CreateTranslation(2.3f, 0, 0)));
         }

@@ -85,6 +85,22 @@ namespace Junction.Tests.Engine
         }
 
         [Fact]
+        public void RepeatableKey_EachHoldTimesItsRepeatsAlike()
+        {
+            GameKey up = new GameKey(Keys.Up, null, GameKey.GameKeyTypeEnum.RepeatablePush);
+            // A first hold of 6 frames ends before its first repeat; the second repeats on frame 7.
+            foreach (int frames in new[] { 6, 7 })
+            {
+                for (int i = 1; i <= frames; i++)
+                {
+                    Frame(up, 100, new KeyboardState(Keys.Up), GamePadState.Default);
+                    Assert.Equal(i == 1 || i == 7, up.IsPressed);
+                }
+                Frame(up, 100, new KeyboardState(), GamePadState.Default);
+            }
+        }
+
+        [Fact]
         public void AnalogueKeys_ReadKeysSticksAndTriggers()
         {
             GameKey pitch = new GameKey(Keys.Up, Keys.Down, Buttons.LeftThumbstickUp, Buttons.LeftThumbstickDown);

@@ -87,6 +87,18 @@ namespace Junction.Tests.Engine
         }
 
         [Fact]
+        public void Complete_EndsTheTimerWhateverTheFloatSum()
+        {
+            Timer timer = new Timer(1.4f);
+            bool done = false;
+            timer.Elapsed += () => done = true;
+            timer.Update(0.3f);
+            timer.Complete();
+            Assert.True(done);
+            Assert.False(timer.IsActive);
+        }
+
+        [Fact]
         public void Part4Envelope_AlphaFollowsEachPhase()
         {
             Part4Envelope env = new Part4Envelope(10, 20, 30, 40);
@@ -110,6 +122,37 @@ namespace Junction.Tests.Engine
             noWait.Reset(100, 20, 30, 40);
             noWait.Update(5);
             Assert.True(noWait.IsWaiting);
+        }
+
+        [Fact]
+        public void Part4Envelope_EndsAtZeroAlpha()
+        {
+            Part4Envelope ended = new Part4Envelope(10, 10, 10);
+            Part4Envelope completed = new Part4Envelope(10, 10, 10);
+            ended.Update(15);
+            completed.Update(15);
+            Assert.Equal(1f, ended.FractionAlpha);
+            ended.Update(100);
+            completed.Complete();
+            Assert.False(ended.IsActive);
+            Assert.Equal(0f, ended.FractionAlpha);
+            Assert.Equal(0f, completed.FractionAlpha);
+        }
+
+        [Fact]
+        public void ShakeEnvelope_ConstructorSetsDurationAndMagnitude()
+        {
+            ShakeEnvelope shake = new ShakeEnvelope(800, 3);
+            Assert.True(shake.IsActive);
+            Assert.Equal(800f, shake.TotalMS);
+            float largest = 0;
+            for (int i = 0; i < 40; i++)
+            {
+                shake.Update(1);
+                largest = Math.Max(largest, shake.ShakeOffset.Length());
+            }
+            // Magnitude 3 * 0.05 reaches past the longest offset of the 0.02 default.
+            Assert.InRange(largest, 0.02f * (float)Math.Sqrt(3), 0.15f * (float)Math.Sqrt(3));
         }
 
         [Fact]

@@ -141,6 +141,7 @@ namespace Junction.Tests.Primitives
             CollisionBVHOOBB moved = new CollisionBVHOOBB(new OOBB(new BoundingBox(-Vector3.One, Vector3.One)));
             moved.Transform(Matrix.CreateTranslation(100, 0, 0));
             Assert.Equal(9f, Nearest(moved, new Ray(new Vector3(0, 0, -10), Vector3.Backward), Matrix.Identity).Value, 4);
+            Assert.Equal(7f, Nearest(moved, new Ray(new Vector3(0, 0, -10), Vector3.Backward), Matrix.CreateScale(3)).Value, 4);
         }
 
         [Fact]

@@ -185,6 +185,18 @@ namespace Junction.Tests.Primitives
         }
 
         [Fact]
+        public void Transform_ScalesTheHalfDims()
+        {
+            OOBB box = new OOBB(Vector3.Zero, Vector3.Right, Vector3.Up, Vector3.Backward, new Vector3(1, 2, 3));
+            Matrix m = Matrix.CreateScale(2) * Matrix.CreateTranslation(0, 5, 0);
+            OOBB scaled;
+            OOBB.Transform(ref box, ref m, out scaled);
+            Near.Equal(new Vector3(2, 4, 6), scaled.HalfDims);
+            Near.Equal(new Vector3(0, 5, 0), scaled.Center);
+            Near.Equal(Vector3.Right, scaled.Right);
+        }
+
+        [Fact]
         public void SplitBox_HalvesTheLongestSide()
         {
             OOBB bx = new OOBB(new BoundingBox(new Vector3(0, 0, 0), new Vector3(8, 2, 2)));

@@ -289,6 +289,7 @@ namespace Junction.UI.Input {
                     }
                 } else {
                     _KeyRepeatWait = 0;
+                    _KeyRepeatRate = 0;
                 }
 
                 // Fires on the initial press and on every repeat.
