@@ -19,6 +19,7 @@ public static class RenderState
     }
 
     static RenderStateEnum _CurrentState = RenderState.RenderStateEnum.Unknown;
+    static readonly BlendState _LaserBlend = MyBlend();
 
     /// <summary>
     /// Linear filtering with clamped addressing on U, V and W, shared by every mode below.
@@ -121,8 +122,8 @@ public static class RenderState
 
         if (_CurrentState == RenderStateEnum.LaserDefault) return;
 
-        // Creates a new BlendState on every switch into this mode.
-        GraphicsDevice.BlendState = MyBlend();
+        // One BlendState serves every switch into this mode.
+        GraphicsDevice.BlendState = _LaserBlend;
         GraphicsDevice.DepthStencilState = DepthStencilState.Default;
         GraphicsDevice.RasterizerState = RasterizerState.CullCounterClockwise;
         GraphicsDevice.SamplerStates[0] = SamplerStateClamp;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -113,10 +114,16 @@ namespace Junction.Primitives
             bool result = false;
 
             // d is the cross product of the two direction vectors. d == 0 means the lines are
-            // parallel or collinear, and that case is reported as crossing.
+            // parallel or collinear; they cross only when collinear with overlapping segments.
             float d = (y4 - y3) * (x2 - x1) - (x4 - x3) * (y2 - y1);
             if (d == 0f)
-                result = true;
+            {
+                float c = (x3 - x1) * (y2 - y1) - (y3 - y1) * (x2 - x1);
+                float t3 = (x3 - x1) * (x2 - x1) + (y3 - y1) * (y2 - y1);
+                float t4 = (x4 - x1) * (x2 - x1) + (y4 - y1) * (y2 - y1);
+                float l = (x2 - x1) * (x2 - x1) + (y2 - y1) * (y2 - y1);
+                result = c == 0f && Math.Max(t3, t4) >= 0 && Math.Min(t3, t4) <= l;
+            }
             else
             {
                 float n1 = ((x4 - x3) * (y1 - y3) - (y4 - y3) * (x1 - x3)) / d;
@@ -149,9 +156,10 @@ namespace Junction.Primitives
         /// <returns>Intersection point, or null if none.</returns>
         public static Vector3? LineSegment_Sphere(Vector3 P0, Vector3 P1, BoundingSphere s)
         {
-            // The segment only proceeds when one of its endpoints is already inside the sphere. A
-            // segment that passes through the sphere with both ends outside returns null.
-            if (PointIntersectsSphere(P0, s) || PointIntersectsSphere(P1, s))
+            // The segment proceeds when one of its endpoints is inside the sphere, or when it
+            // passes through the sphere with both ends outside.
+            if (PointIntersectsSphere(P0, s) || PointIntersectsSphere(P1, s) ||
+                SqDistPointSegment(P0, P1, s.Center) <= s.Radius * s.Radius)
             {
                 Vector3 d = P1 - P0;
                 float length = d.Length();
@@ -307,9 +315,10 @@ namespace Junction.Primitives
         /// <param name="T1P0">First point of second triangle.</param>
         /// <param name="T1P1">Second point of second triangle.</param>
         /// <param name="T1P2">Third point of second triangle.</param>
+        /// <param name="Swapped">True when the roles are already swapped.</param>
         /// <returns>Point of intersection, or null if none.</returns>
         public static Vector3? Triangle_Triangle(Vector3 T0P0, Vector3 T0P1, Vector3 T0P2,
-                                                 Vector3 T1P0, Vector3 T1P1, Vector3 T1P2)
+                                                 Vector3 T1P0, Vector3 T1P1, Vector3 T1P2, bool Swapped = false)
         {
             Plane P = new Plane(T1P0, T1P1, T1P2);
             // Early out: if all three vertices of T0 lie strictly on one side of T1's plane, the
@@ -323,8 +332,8 @@ namespace Junction.Primitives
             
             R = new Ray(T0P0, Vector3.Normalize(T0P1 - T0P0));
             float? intersection = RayPlaneIntersection(R, P);
-            // Only the edge from T0P0 to T0P1 is cast against the other triangle's plane. Using a
-            // strict < rejects a hit exactly at the far vertex.
+            // Each edge of T0 is cast against the other triangle's plane. Using a strict < rejects
+            // a hit exactly at the far vertex, which the next edge starts from.
             if (intersection.HasValue && intersection.Value < edge1)
             {
                 Vector3 pt = R.Position + intersection.Value * R.Direction;
@@ -332,8 +341,7 @@ namespace Junction.Primitives
                     return pt;
             }
                 
-            // The second edge cast starts at T0P0 toward T0P2. The edge from T0P1 to T0P2 is never
-            // cast, and the roles of the triangles are never swapped.
+            // The second edge cast starts at T0P0 toward T0P2, the third at T0P1 toward T0P2.
             float edge2 = Vector3.Distance(T0P0, T0P2);
             R = new Ray(T0P0, Vector3.Normalize(T0P2 - T0P0));
             intersection = RayPlaneIntersection(R, P);
@@ -344,7 +352,18 @@ namespace Junction.Primitives
                     return pt;
             }
 
-            return null;
+            float edge3 = Vector3.Distance(T0P1, T0P2);
+            R = new Ray(T0P1, Vector3.Normalize(T0P2 - T0P1));
+            intersection = RayPlaneIntersection(R, P);
+            if (intersection.HasValue && intersection.Value < edge3)
+            {
+                Vector3 pt = R.Position + intersection.Value * R.Direction;
+                if (PointInsideTriangle(T1P0, T1P1, T1P2, pt))
+                    return pt;
+            }
+
+            // When only the second triangle's edges pierce the first, the roles are swapped once.
+            return Swapped ? null : Triangle_Triangle(T1P0, T1P1, T1P2, T0P0, T0P1, T0P2, true);
         }
 
         /// <summary>
@@ -879,7 +898,7 @@ namespace Junction.Primitives
             // Compute common subexpressions.  Add in an epsilon term to
             // counteract arithmetic errors when two edges are parallel and
             // their cross product is (near) null
-            const float EPSILON = float.Epsilon;
+            const float EPSILON = 1e-6f;
 
             // The magnitudes of the components form the axes' radii of each OOBB.
             // their dot product represents the length of a given axis
@@ -1067,11 +1086,29 @@ namespace Junction.Primitives
 
         public static bool BoundingBox_Triangle(BoundingBox bx, Vector3 a, Vector3 b, Vector3 c)
         {
-            // The triangle point closest to the box center is tested for containment. A triangle
-            // that only grazes the box can therefore report false. Points exactly on the box face
-            // count as Intersects, not Contains, and are rejected too.
+            // A triangle point closest to the box center that lies inside the box settles it.
             var TClosestPoint = ClosestPtPointTriangle(Extension.Center(bx), a, b, c);
-            return bx.Contains(TClosestPoint) == ContainmentType.Contains;
+            if (bx.Contains(TClosestPoint) == ContainmentType.Contains)
+                return true;
+            // Otherwise the separating-axis test from Real Time Collision Detection: the box's
+            // axes, the triangle's normal and each box axis crossed with each triangle edge. The
+            // two overlap unless one axis separates their projections.
+            Vector3 center = Extension.Center(bx), e = bx.Max - center;
+            Vector3[] v = { a - center, b - center, c - center };
+            Vector3[] f = { v[1] - v[0], v[2] - v[1], v[0] - v[2] };
+            Vector3[] u = { Vector3.UnitX, Vector3.UnitY, Vector3.UnitZ };
+            List<Vector3> axes = new List<Vector3>(u) { Vector3.Cross(f[0], f[1]) };
+            foreach (Vector3 boxAxis in u)
+                foreach (Vector3 edge in f)
+                    axes.Add(Vector3.Cross(boxAxis, edge));
+            foreach (Vector3 axis in axes)
+            {
+                float p0 = Vector3.Dot(v[0], axis), p1 = Vector3.Dot(v[1], axis), p2 = Vector3.Dot(v[2], axis);
+                float r = e.X * Math.Abs(axis.X) + e.Y * Math.Abs(axis.Y) + e.Z * Math.Abs(axis.Z);
+                if (Math.Max(p0, Math.Max(p1, p2)) < -r || Math.Min(p0, Math.Min(p1, p2)) > r)
+                    return false;
+            }
+            return true;
         }
 
         /// <summary>

@@ -61,10 +61,13 @@ namespace Junction.Primitives
         }
         public bool Intersects(OOBB bx)
         {
-            // The box is tested by its Min and Max corners as an axis-aligned box, so any rotation
-            // of the OOBB is not taken into account.
-            BoundingBox bx2 = new BoundingBox(bx.Min, bx.Max);
-            return Intersections.BoundingBox_Triangle(bx2, P0, P1, P2);
+            // The triangle is taken into the box's own frame, where the box is axis-aligned about
+            // the origin, so the box's rotation counts.
+            Matrix world = new Matrix(bx.Right.X, bx.Right.Y, bx.Right.Z, 0, bx.Up.X, bx.Up.Y, bx.Up.Z, 0,
+                bx.Forward.X, bx.Forward.Y, bx.Forward.Z, 0, bx.Center.X, bx.Center.Y, bx.Center.Z, 1);
+            Triangle t = Transform(this, Matrix.Invert(world));
+            BoundingBox bx2 = new BoundingBox(-bx.HalfDims, bx.HalfDims);
+            return Intersections.BoundingBox_Triangle(bx2, t.P0, t.P1, t.P2);
         }
         public bool Within(BoundingSphere s)
         {

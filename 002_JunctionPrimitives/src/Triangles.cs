@@ -16,7 +16,7 @@ namespace Junction.Primitives
         public Microsoft.Xna.Framework.Vector3[] Verticies
         {
             get { return _Verticies; }
-            set { _Verticies = value; }
+            set { _Verticies = value; _bx = default(BoundingBox); }
         }
         int _length;
         public int Length
@@ -83,8 +83,8 @@ namespace Junction.Primitives
         public BoundingBox BoundingBox()
         {
             // A box with Min equal to Max is treated as not yet computed. A single-point mesh is
-            // recomputed on every call, and vertex changes made after the first call are not
-            // picked up.
+            // recomputed on every call. Setting Verticies clears the box, but vertices changed in
+            // place after the first call are not picked up.
             if (_bx.Min == _bx.Max)
             {
                 _bx = Microsoft.Xna.Framework.BoundingBox.CreateFromPoints(_Verticies);

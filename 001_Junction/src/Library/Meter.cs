@@ -18,10 +18,10 @@ namespace Junction.Library
         {
             _Min = Min;
             _Max = Max;
-            // Min and Max are set first because the Value setter clamps against them. CalcMeta is
-            // still called because the setter does nothing when the value equals the current one,
+            // Min and Max are set first so the value is clamped against them. It is written
+            // directly because the setter does nothing when the value equals the current one,
             // such as the initial 0.
-            this.Value = value;
+            _Value = MathHelper.Clamp(value, _Min, _Max);
             CalcMeta();
         }
 

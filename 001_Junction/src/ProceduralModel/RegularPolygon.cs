@@ -26,8 +26,9 @@ namespace Junction.ProceduralModel
             normal.Normalize();
 
             // The world matrix maps local -Z onto the normal and moves the origin to the center,
-            // so the local XY plane becomes the plane the polygon lies on.
-            Matrix rotx = Matrix.CreateWorld(center, normal, Vector3.Up);
+            // so the local XY plane becomes the plane the polygon lies on. A normal along Up takes
+            // Forward as its up vector, since one parallel to the normal gives no plane.
+            Matrix rotx = Matrix.CreateWorld(center, normal, Math.Abs(normal.Y) > 0.999f ? Vector3.Forward : Vector3.Up);
 
             for (int i = 0; i < sides; i++)
             {

@@ -38,8 +38,9 @@ namespace Junction.ProceduralModel {
             VxIxLine = 0;
 
 
-            // Fixed capacities. Indices are short, so at most 32767 vertices can be addressed.
-            VxWalls = new MyVertexPositionNormalColored[10000];
+            // Fixed capacities. Indices are short, so the walls hold as many vertices as they can
+            // address.
+            VxWalls = new MyVertexPositionNormalColored[short.MaxValue + 1];
             VxWallsIdx = 0;
             VxIxWalls = new short[100000];
             VxIxWallsIdx = 0;
@@ -100,8 +101,8 @@ namespace Junction.ProceduralModel {
                 }
             }
 
-            // The last two rings are added unsmoothed.
-            Polygons.Add(new Polygon(0, Polys[WAYPOINT_MAX - 2].Points));
+            // The last two rings are added unsmoothed; with two way points the first is already in.
+            if (WAYPOINT_MAX > 2) Polygons.Add(new Polygon(0, Polys[WAYPOINT_MAX - 2].Points));
             Polygons.Add(new Polygon(0, Polys[WAYPOINT_MAX - 1].Points));
 
 

@@ -367,7 +367,7 @@ namespace Junction.Utils
 			// ProbabilityOfZero stops early; szfactor scales the draw, so a larger value makes
 			// stopping less likely.
 			var nCom = MinItems;
-			do
+			while(nCom < MaxItems)
 			{
 				
 				float rr = MyUtils.Rnd(r);
@@ -380,7 +380,7 @@ namespace Junction.Utils
 				{
 					nCom += 1;
 				}
-			}while(nCom < MaxItems);
+			}
 			return nCom;
 		}
 		public static bool RndOdds(Random r, int OneOfThisNumber)

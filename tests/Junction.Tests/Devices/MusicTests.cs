@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using Junction.Library.Audio;
 using Microsoft.Xna.Framework.Media;
 using Xunit;
@@ -49,6 +50,16 @@ namespace Junction.Tests.Devices
             Assert.True(songs.IsPlaying);
             Assert.Equal(MediaState.Playing, MediaPlayer.State);
 
+            // A song chosen while another plays is stopped for, and starts on the very next Play,
+            // even when a listener holds up the player's change of state.
+            EventHandler<EventArgs> slow = (s, e) => Thread.Sleep(50);
+            MediaPlayer.MediaStateChanged += slow;
+            Assert.True(songs.SetCurrentSong("a"));
+            MediaPlayer.MediaStateChanged -= slow;
+            Assert.True(songs.IsStopped);
+            songs.Play();
+            Sound.Until(() => songs.IsPlaying && MediaPlayer.Queue.ActiveSong.Name == "a");
+
             StopAll(songs);
             songs.Pause();
             Assert.True(songs.IsStopped);
@@ -66,6 +77,21 @@ namespace Junction.Tests.Devices
             Sound.Until(() => songs.CurrentSongIndex == 1 && MediaPlayer.Queue.ActiveSong.Name == "b" && MediaPlayer.State == MediaState.Playing);
             // After the last song it wraps to the first.
             Sound.Until(() => songs.CurrentSongIndex == 0 && MediaPlayer.Queue.ActiveSong.Name == "a");
+            StopAll(songs);
+        }
+
+        [Fact]
+        public void Playlist_GoesOnAfterASongFailsToStart()
+        {
+            CustomSongCollection songs = TwoSongs();
+            songs[0].Dispose();
+            // The disposed song is queued, then throws in the media player; the next song still plays.
+            songs.Play();
+            Sound.Until(() => MediaPlayer.Queue.ActiveSong == songs[0]);
+            Assert.True(songs.SetCurrentSong("b"));
+            songs.Play();
+            Sound.Until(() => songs.IsPlaying);
+            Assert.Equal("b", MediaPlayer.Queue.ActiveSong.Name);
             StopAll(songs);
         }
 

@@ -171,6 +171,12 @@ namespace Junction.Tests.Engine
                 Assert.Equal(3f, pt.Length(), 4);
                 Assert.Equal(0f, Vector3.Dot(pt, Vector3.Normalize(new Vector3(1, 0, -1))), 4);
             });
+            // A normal along Up still gives a ring in the horizontal plane.
+            Assert.All(new RegularPolygon(6, center, 2, Vector3.Up).Points, pt =>
+            {
+                Assert.Equal(2f, Vector3.Distance(pt, center), 4);
+                Assert.Equal(center.Y, pt.Y, 4);
+            });
 
             Vector3[] shared = { Vector3.One };
             Polygon polygon = new Polygon(3, shared);
@@ -205,6 +211,14 @@ namespace Junction.Tests.Engine
             }
             Assert.Equal(Color.Magenta, tube.VxLines[0].Color);
             Assert.Equal(new Vector3(0, 0, -10), tube.VxLines[1].Position);
+
+            // 20 way points, 10 steps and 16 sides: 173 rings, so 172 bands of 16 quads.
+            points.Clear();
+            for (int i = 0; i < 20; i++)
+            {
+                points.Add(new TubeWayPoint { Center = new Vector3(i % 2, 0, -10 * i), Radius = 2 });
+            }
+            Assert.Equal(172 * 16 * 4, new Tube(points, 16, 10).VxWallsIdx);
         }
     }
 }

@@ -113,7 +113,8 @@ namespace Junction.Tests.Engine
             Assert.Equal(-0.6f, pitch.AnalogueValue);
             Assert.False(pitch.IsDown);
 
-            GameKey yaw = new GameKey(Keys.A, Keys.D, Buttons.RightThumbstickRight, Buttons.RightThumbstickLeft);
+            // Pushing away from a Left binding reads negative, as its second key does.
+            GameKey yaw = new GameKey(Keys.Left, Keys.Right, Buttons.RightThumbstickLeft, Buttons.RightThumbstickRight);
             Frame(yaw, 16, new KeyboardState(), GamePadState.Default, Vector2.Zero, new Vector2(0.5f, 0));
             Assert.Equal(-0.5f, yaw.AnalogueValue);
 
@@ -127,6 +128,11 @@ namespace Junction.Tests.Engine
             GameKey dive = new GameKey(Keys.S, Buttons.LeftThumbstickDown);
             Frame(dive, 16, new KeyboardState(), GamePadState.Default, new Vector2(0, -0.6f));
             Assert.Equal(0.6f, dive.AnalogueValue);
+
+            GameKey keyOnly = new GameKey(Keys.E, null, GameKey.GameKeyTypeEnum.Analogue);
+            Frame(keyOnly, 16, new KeyboardState(Keys.E), GamePadState.Default);
+            Frame(keyOnly, 16, new KeyboardState(), GamePadState.Default);
+            Assert.Equal(0f, keyOnly.AnalogueValue);
         }
     }
 

@@ -15,8 +15,10 @@ namespace Junction.Tests.Primitives
             Assert.False(Intersections.LinesCross(new Vector2(0, 0), new Vector2(10, 0), new Vector2(5, 1), new Vector2(5, 2)));
             // The first segment stops short of x = 5.
             Assert.False(Intersections.LinesCross(new Vector2(0, 0), new Vector2(1, 0), new Vector2(5, -1), new Vector2(5, 1)));
-            // Parallel lines are reported as crossing.
-            Assert.True(Intersections.LinesCross(0, 0, 10, 0, 0, 5, 10, 5));
+            // Distinct parallel segments never meet; collinear ones do where they overlap.
+            Assert.False(Intersections.LinesCross(0, 0, 10, 0, 0, 5, 10, 5));
+            Assert.True(Intersections.LinesCross(0, 0, 10, 0, 8, 0, 12, 0));
+            Assert.False(Intersections.LinesCross(0, 0, 10, 0, 11, 0, 12, 0));
         }
 
         [Fact]
@@ -47,8 +49,9 @@ namespace Junction.Tests.Primitives
             Near.Equal(new Vector3(9, 0, 0), Intersections.LineSegment_Sphere(ray, 20, sphere).Value);
             Assert.Null(Intersections.LineSegment_Sphere(new Ray(Vector3.Zero, Vector3.Up), 20, sphere));
 
-            // The two-point form goes through when one end is inside the sphere.
+            // The two-point form hits when one end is inside the sphere or the segment passes through it.
             Near.Equal(new Vector3(9, 0, 0), Intersections.LineSegment_Sphere(Vector3.Zero, new Vector3(9.5f, 0, 0), sphere).Value);
+            Near.Equal(new Vector3(9, 0, 0), Intersections.LineSegment_Sphere(Vector3.Zero, new Vector3(20, 0, 0), sphere).Value);
             Assert.Null(Intersections.LineSegment_Sphere(Vector3.Zero, new Vector3(5, 0, 0), sphere));
         }
 
@@ -92,6 +95,11 @@ namespace Junction.Tests.Primitives
             Triangle flat = new Triangle(new Vector3(-5, 0, -5), new Vector3(5, 0, -5), new Vector3(0, 0, 5));
             Triangle upright = new Triangle(new Vector3(0, -1, 0), new Vector3(0, 1, 0), new Vector3(0, 1, 1));
             Near.Equal(Vector3.Zero, Intersections.Triangle_Triangle(upright, flat).Value);
+            // Only the second triangle's edge pierces the first.
+            Near.Equal(Vector3.Zero, Intersections.Triangle_Triangle(flat, upright).Value);
+            // Only the third edge, from the second point to the third, crosses inside.
+            Triangle third = new Triangle(new Vector3(10, 1, 0), new Vector3(0, 1, 0), new Vector3(0, -1, 0));
+            Near.Equal(Vector3.Zero, Intersections.Triangle_Triangle(third, flat).Value);
             // All of the first triangle lies above the plane of the second.
             Triangle above = new Triangle(new Vector3(0, 1, 0), new Vector3(1, 2, 0), new Vector3(0, 2, 1));
             Assert.Null(Intersections.Triangle_Triangle(above, flat));
@@ -126,6 +134,10 @@ namespace Junction.Tests.Primitives
             Assert.True(t.Intersects(new BoundingSphere(new Vector3(1, 1, 1), 1.5f)));
             Assert.False(t.Intersects(new BoundingBox(new Vector3(1, 1, 1), new Vector3(2, 2, 2))));
             Assert.True(t.Intersects(new OOBB(new BoundingBox(new Vector3(-1, -1, -1), new Vector3(1, 1, 1)))));
+            // A box turned 45 degrees about Z across the long edge.
+            Assert.True(t.Intersects(new OOBB(new Vector3(2, 2, 0), Vector3.Normalize(new Vector3(1, 1, 0)), Vector3.Normalize(new Vector3(-1, 1, 0)), Vector3.Backward, new Vector3(0.5f, 3, 1))));
+            // A thin rod crossed by a slanted triangle whose point nearest the rod's centre is outside it.
+            Assert.True(Intersections.BoundingBox_Triangle(new BoundingBox(new Vector3(-10, -0.1f, -0.1f), new Vector3(10, 0.1f, 0.1f)), new Vector3(9, -1, -1), new Vector3(9, -1, 1), new Vector3(2, 6, 0)));
             // Within asks for a vertex inside the sphere, not an edge crossing it.
             Assert.True(t.Within(new BoundingSphere(new Vector3(4, 0.5f, 0), 1)));
             Assert.False(t.Within(new BoundingSphere(new Vector3(2, 0, 0), 1)));

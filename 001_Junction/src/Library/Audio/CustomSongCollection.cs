@@ -16,17 +16,22 @@ namespace Junction.Library.Audio
 		private SongState _SongState = SongState.Stopped;
 		private OperationState _OpStateSong = OperationState.Ready;
 		private OperationState _OpStateVolume = OperationState.Ready;
+		private readonly object _VolumeLock = new object();
 		public const int XBOX_PROCESSOR_AFFINITY_SONG = 4;
 		private int _SongIndex;
+		private Thread _SongThread;
 		public int CurrentSongIndex { get { return _SongIndex; } }
 		//------------------------------------------------------------------------------------
 		public Song CurrentSong { get { return this[_SongIndex]; } }
 		//------------------------------------------------------------------------------------
 		public bool SetCurrentSong(string Name)
 		{
-			// Stopping first makes the next Play start the chosen song from a stopped state
-			// instead of resuming the old one.
+			// Stopping first, after any pending operation and waiting for the stop itself, makes
+			// the next Play start the chosen song from a stopped state instead of being dropped
+			// or resuming the old one.
+			if (_SongThread != null) _SongThread.Join();
 			Stop();
+			if (_SongThread != null) _SongThread.Join();
 			int SongIndex = -1;
 			for (int iSong = 0; iSong < this.Count; iSong++)
 			{
@@ -89,14 +94,17 @@ namespace Junction.Library.Audio
 			{
 				return;
 			}
-			_Volume = MusicVolume;
-			if (_OpStateVolume == OperationState.Pending)
+			lock (_VolumeLock)
 			{
-				return;
+				_Volume = MusicVolume;
+				if (_OpStateVolume == OperationState.Pending)
+				{
+					return;
+				}
+				// Only one volume thread runs at a time; a newer value set while it is pending is
+				// stored in _Volume, and that thread applies it before it is done.
+				_OpStateVolume = OperationState.Pending;
 			}
-			// Only one volume thread runs at a time; a newer value set while it is pending is
-			// stored in _Volume, but that thread may already have read the older one.
-			_OpStateVolume = OperationState.Pending;
 			// The MediaPlayer call runs on a worker thread so the caller does not wait on it.
 			Thread thread = new Thread(this.ThreadedSetMediaVolume);
 			thread.Start();
@@ -108,10 +116,15 @@ namespace Junction.Library.Audio
 			try
 			{
 				Thread.CurrentThread.SetProcessorAffinity(XBOX_PROCESSOR_AFFINITY_SONG);
-				MediaPlayer.Volume = _Volume;
-				_OpStateVolume = OperationState.Ready;
+				while (true)
+				{
+					float Volume = _Volume;
+					MediaPlayer.Volume = Volume;
+					// A value stored meanwhile is applied next; only the latest one ends the thread.
+					lock (_VolumeLock) { if (Volume == _Volume) { _OpStateVolume = OperationState.Ready; return; } }
+				}
 			}
-			catch { }
+			catch { _OpStateVolume = OperationState.Ready; }
 		}
 		//------------------------------------------------------------------------------------
 		public void Play()
@@ -180,8 +193,8 @@ namespace Junction.Library.Audio
 				return;
 			}
 			_OpStateSong = OperationState.Pending;
-			Thread thread = new Thread(Method);
-			thread.Start();
+			_SongThread = new Thread(Method);
+			_SongThread.Start();
 		}
 		//------------------------------------------------------------------------------------
 		private void ThreadedMediaStop()
@@ -191,11 +204,10 @@ namespace Junction.Library.Audio
 				Thread.CurrentThread.SetProcessorAffinity(XBOX_PROCESSOR_AFFINITY_SONG);
 				MediaPlayer.Stop();
 				_SongState = SongState.Stopped;
-				// If MediaPlayer throws, the empty catch leaves _OpStateSong Pending, and every
-				// later Play, Stop and track change is ignored.
 				_OpStateSong = OperationState.Ready;
 			}
-			catch { }
+			// If MediaPlayer throws, the operation still ends, so later ones are not ignored.
+			catch { _OpStateSong = OperationState.Ready; }
 		}
 		//------------------------------------------------------------------------------------
 		private void ThreadedMediaStart()
@@ -210,7 +222,7 @@ namespace Junction.Library.Audio
 				_SongState = SongState.Playing;
 				_OpStateSong = OperationState.Ready;
 			}
-			catch { }
+			catch { _OpStateSong = OperationState.Ready; }
 		}
 		//------------------------------------------------------------------------------------
 		private void ThreadedMediaStateChanged()
@@ -237,7 +249,7 @@ namespace Junction.Library.Audio
 				}
 				_OpStateSong = OperationState.Ready;
 			}
-			catch { }
+			catch { _OpStateSong = OperationState.Ready; }
 		}
 		//------------------------------------------------------------------------------------
 

@@ -200,8 +200,8 @@ namespace Junction.UI.Input {
                     _AnalogueValue = -1;
                     return;
                 }
-                // Down and Right bindings negate the axis. A button that is not a stick direction
-                // leaves the previous value in place.
+                // Down and Left bindings negate the axis, so pushing toward the binding gives a
+                // positive value. A button that is not a stick direction gives 0.
                 switch (_Btn) {
                     case Buttons.LeftThumbstickUp:
                         _AnalogueValue = ThumbstickLeft.Y;
@@ -210,10 +210,10 @@ namespace Junction.UI.Input {
                         _AnalogueValue = -ThumbstickLeft.Y;
                         break;
                     case Buttons.LeftThumbstickLeft:
-                        _AnalogueValue = ThumbstickLeft.X;
+                        _AnalogueValue = -ThumbstickLeft.X;
                         break;
                     case Buttons.LeftThumbstickRight:
-                        _AnalogueValue = -ThumbstickLeft.X;
+                        _AnalogueValue = ThumbstickLeft.X;
                         break;
                     case Buttons.RightThumbstickUp:
                         _AnalogueValue = ThumbstickRight.Y;
@@ -222,10 +222,13 @@ namespace Junction.UI.Input {
                         _AnalogueValue = -ThumbstickRight.Y;
                         break;
                     case Buttons.RightThumbstickLeft:
-                        _AnalogueValue = ThumbstickRight.X;
+                        _AnalogueValue = -ThumbstickRight.X;
                         break;
                     case Buttons.RightThumbstickRight:
-                        _AnalogueValue = -ThumbstickRight.X;
+                        _AnalogueValue = ThumbstickRight.X;
+                        break;
+                    default:
+                        _AnalogueValue = 0;
                         break;
                 }
                 return;
@@ -258,6 +261,10 @@ namespace Junction.UI.Input {
                         break;
                     case Buttons.RightTrigger:
                         _AnalogueValue = TriggerRight;
+                        break;
+                    default:
+                        // A key with no stick or trigger reads 0 once released.
+                        _AnalogueValue = 0;
                         break;
                 }
                 // Both directions of an axis fold to a magnitude, so Y = -0.6 gives 0.6 whether
