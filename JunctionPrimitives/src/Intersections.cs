@@ -420,10 +420,9 @@ namespace Junction.Primitives
             Vector3.Cross(ref ray.Direction, ref edge2, out directionCrossEdge2);
             float determinant;
             Vector3.Dot(ref edge1, ref directionCrossEdge2, out determinant);
-            // The lower bound, -1E-45f, is about -float.Epsilon. Near-zero determinants mean the
-            // ray lies parallel to the triangle's plane, and they are rejected before the
-            // 1/determinant division.
-            if ((determinant > -1E-45f) && (determinant < float.Epsilon))
+            // Determinants within float.Epsilon of zero mean the ray lies parallel to the
+            // triangle's plane, and they are rejected before the 1/determinant division.
+            if ((determinant > -float.Epsilon) && (determinant < float.Epsilon))
             {
                 result = null;
                 return;

@@ -33,12 +33,11 @@ namespace Junction.Extensions
 			// downward.
 			vector.X = (((vector.X + 1f) * 0.5f) * Rect.Width) + Rect.X;
 			vector.Y = (((-vector.Y + 1f) * 0.5f) * Rect.Height) + Rect.Y;
-			vector.Z = vector.Z;
 		}		
 		private static bool WithinEpsilon(float a, float b)
 		{
-			float num = a - b;
-			return ((-1.401298E-45f <= num) && (num <= float.Epsilon));
+			float difference = a - b;
+			return ((-float.Epsilon <= difference) && (difference <= float.Epsilon));
 		}		
 		
 		public static Point Min(this Rectangle value)
