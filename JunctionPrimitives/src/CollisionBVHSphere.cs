@@ -246,7 +246,6 @@ namespace Junction.Primitives
                 {
                     newbs = new BoundingSphere(center, radius);
                     bool boundIntersect = t.Intersects(newbs);
-                    bool containstrianglecenter = newbs.Contains(t.P0) != ContainmentType.Disjoint;
 
                     if (boundIntersect)
                     {

@@ -326,11 +326,9 @@ namespace Junction.Primitives
             if (RejectTriangleCollision(P, T1P0, T0P0, T0P1, T0P2))
                 return null;
 
-            Ray R = new Ray();
-            
             float edge1 = Vector3.Distance(T0P0, T0P1);
             
-            R = new Ray(T0P0, Vector3.Normalize(T0P1 - T0P0));
+            Ray R = new Ray(T0P0, Vector3.Normalize(T0P1 - T0P0));
             float? intersection = RayPlaneIntersection(R, P);
             // Each edge of T0 is cast against the other triangle's plane. Using a strict < rejects
             // a hit exactly at the far vertex, which the next edge starts from.
@@ -601,8 +599,8 @@ namespace Junction.Primitives
             Vector3 ac = (c - a);
             Vector3 ap = (p - a);
 
-            float d1 = Vector3.Dot((b - a), (p - a));
-            float d2 = Vector3.Dot((c - a), (p - a));
+            float d1 = Vector3.Dot(ab, ap);
+            float d2 = Vector3.Dot(ac, ap);
             // Voronoi region of vertex a: p projects behind both edges leaving a. The checks go in
             // order: the vertex regions a, b and c, then the edge regions ab, ac and bc. Later
             // tests rely on the earlier ones having failed.
@@ -752,8 +750,7 @@ namespace Junction.Primitives
             // the transpose, which moves the ray into box-local axes.
             var worldMatInverse = Matrix.Invert(worldMat);
             // get object center
-            Vector3 obbCenter = new Vector3();
-            obbCenter = -b.Center;
+            Vector3 obbCenter = -b.Center;
             // The ray is translated so the box center is the origin before rotating. Direction is
             // transformed as a point, which is valid here only because worldMat carries no
             // translation.
@@ -762,10 +759,8 @@ namespace Junction.Primitives
             
             // check extents
             // assume model is at the origin and along world axes
-            Vector3 minBounds = new Vector3(); // bounds of the OOBB in their localized space
-            minBounds = -b.HalfDims;
-            Vector3 maxBounds = new Vector3();
-            maxBounds = b.HalfDims;
+            Vector3 minBounds = -b.HalfDims; // bounds of the OOBB in their localized space
+            Vector3 maxBounds = b.HalfDims;
 
             const float epsilon = .000001f;
 

@@ -70,12 +70,8 @@ namespace Junction.Primitives
 
         public void Planes(out Plane[] p)
         {
-            Vector3[] v = new Vector3[8];
-            Verticies(out v);
             p = new Plane[6];
 
-            Plane plane = new Plane(v[0], v[1], v[2]);
-            p[0] = new Plane(-Forward, -3f);
             p[0] = new Plane(-Right, Vector3.Dot(Right, Center) - HalfDims.X);
             p[1] = new Plane(-Up, Vector3.Dot(Up, Center) - HalfDims.Y);
             p[2] = new Plane(-Forward, Vector3.Dot(Forward, Center) - HalfDims.Z);

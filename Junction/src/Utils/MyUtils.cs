@@ -251,10 +251,8 @@ namespace Junction.Utils
 		}
 		public static bool Between(this int value, int v1, int v2)
 		{
-			bool ret = false;
 			// Both ends are excluded: Between(5, 5, 10) is false.
-			ret = value > v1 && value < v2;
-			return ret;
+			return value > v1 && value < v2;
 		}
 		
 		public static Rectangle Slerp(Rectangle r0, Rectangle r1, float amountper)
@@ -410,8 +408,7 @@ namespace Junction.Utils
 		}
 		public static float Rnd(Random r)
 		{
-			var ret = r.NextDouble();
-			return (float)ret;
+			return (float)r.NextDouble();
 		}
 		public static float Rnd(Random r, float min, float max)
 		{

@@ -7,8 +7,7 @@ namespace Junction
     {
         public static float Rnd(Random r)
         {
-            double AsDouble = r.NextDouble();
-            return (float)AsDouble;
+            return (float)r.NextDouble();
         }
         /// <summary>
         /// Result lies in [min, max). For example, r=0.25 with -1 and 1 gives -0.5.

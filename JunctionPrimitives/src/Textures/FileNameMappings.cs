@@ -61,9 +61,8 @@ namespace Junction.Primitives.Textures
             string ext = Path.GetExtension(TextureFileName);
             string dir = Path.GetDirectoryName(TextureFileName);
 
-            string TextureName = string.Empty;
             //  try with signature
-            TextureName = Path.Combine(dir, noExtName + TextureTypeExt[TextureType] + ext);
+            string TextureName = Path.Combine(dir, noExtName + TextureTypeExt[TextureType] + ext);
             if (File.Exists(TextureName))
             {
                 return TextureName;
