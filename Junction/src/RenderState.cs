@@ -137,20 +137,20 @@ public static class RenderState
     /// </summary>
     private static BlendState MyBlend()
     {
-        var X = new BlendState();
-        X.ColorSourceBlend = Blend.SourceAlpha;
-        X.ColorDestinationBlend = Blend.One;
-        X.AlphaSourceBlend = X.ColorSourceBlend;
-        X.AlphaDestinationBlend = X.ColorDestinationBlend;
-        return X;
+        var blend = new BlendState();
+        blend.ColorSourceBlend = Blend.SourceAlpha;
+        blend.ColorDestinationBlend = Blend.One;
+        blend.AlphaSourceBlend = blend.ColorSourceBlend;
+        blend.AlphaDestinationBlend = blend.ColorDestinationBlend;
+        return blend;
     }
     private static SamplerState MyClamp()
     {
-        var X = new SamplerState();
-        X.AddressU = TextureAddressMode.Clamp;
-        X.AddressV = TextureAddressMode.Clamp;
-        X.AddressW = TextureAddressMode.Clamp;
-        return X;
+        var sampler = new SamplerState();
+        sampler.AddressU = TextureAddressMode.Clamp;
+        sampler.AddressV = TextureAddressMode.Clamp;
+        sampler.AddressW = TextureAddressMode.Clamp;
+        return sampler;
     }
 
 }

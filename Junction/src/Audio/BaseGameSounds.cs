@@ -44,10 +44,10 @@ namespace Junction.Audio
         {
             bool needs2remove = false;
             // Removal is deferred because a List cannot be modified while a foreach runs over it.
-            foreach (BaseGameSound _Temp in _List)
+            foreach (BaseGameSound sound in _List)
             {
-                _Temp.Update(ElapsedMS, ref AudioListeners);
-                needs2remove = needs2remove || !_Temp.IsActive;
+                sound.Update(ElapsedMS, ref AudioListeners);
+                needs2remove = needs2remove || !sound.IsActive;
             }
             if (needs2remove)
             {

@@ -35,8 +35,8 @@ namespace Junction.Utils
                 _MS = MAX_MS; 
                 _frames = 0;
                 // Passing false reads the current total without forcing a collection.
-                long blackbox = GC.GetTotalMemory(false) / 1024;
-                _Mem = blackbox.ToString();
+                long memoryKB = GC.GetTotalMemory(false) / 1024;
+                _Mem = memoryKB.ToString();
             }
         }
     }
