@@ -140,14 +140,14 @@ namespace Junction {
 			// factor 0.75 with 8 entries gives index 6 ("High"). factor 1 gives 8, which the clamp
 			// brings back to 7.
 			int d = (int)Math.Floor(factor*i);
-			d = (int)MathHelper.Clamp(d,0,i-1);
+			d = MathHelper.Clamp(d,0,i-1);
 			return List[d];
 		}
 		
 		public static string GetDesc(float factor, ref string[] List) {
 			int i = List.Length;
 			int d = (int)Math.Floor(factor*i);
-			d = (int)MathHelper.Clamp(d,0,i-1);
+			d = MathHelper.Clamp(d,0,i-1);
 			// Unlike the StringBuilder version, this returns a trimmed copy.
 			return List[d].Trim();
 		}

@@ -34,7 +34,7 @@ namespace Junction.ProceduralModel
             {
                 // The corners are spaced evenly around a full turn; with 4 sides the angles are 0,
                 // 90, 180 and 270 degrees.
-                float amt = (float)i / (float)sides * 2.0f * (float)Math.PI;
+                float amt = (float)i / sides * 2.0f * (float)Math.PI;
 
                 float x = (float)Math.Sin(amt);
                 float y = (float)Math.Cos(amt);

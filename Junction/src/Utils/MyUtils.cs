@@ -558,8 +558,8 @@ namespace Junction.Utils
 			// Uses the smaller of the two ratios so the whole image fits inside the target.
 			// Example: target 800x600, image 400x400 gives ratios 2 and 1.5, so 600x600 placed at
 			// X 100, Y 0.
-			float widthratio = ((float)TrgWidth / (float)ImageWidth);
-			float heightratio = ((float)TrgHeight / (float)ImageHeight);
+			float widthratio = ((float)TrgWidth / ImageWidth);
+			float heightratio = ((float)TrgHeight / ImageHeight);
 
 			if (widthratio > heightratio)
 			{
@@ -572,8 +572,8 @@ namespace Junction.Utils
 
 			// Centres the scaled rectangle; the spare space is split evenly and rounded toward
 			// zero.
-			src.X = (int)(((float)TrgWidth - (float)src.Width) / 2f);
-			src.Y = (int)(((float)TrgHeight - (float)src.Height) / 2f);
+			src.X = (int)(((float)TrgWidth - src.Width) / 2f);
+			src.Y = (int)(((float)TrgHeight - src.Height) / 2f);
 
 			return src;
 		}

@@ -12,7 +12,7 @@ namespace Junction.Library.ProceduralModel
         /// </summary>
         static private Vector3 PolygonAngle(float initialAngle, int pts, int pt)
         {
-            float angle = initialAngle + (float)Math.PI / (float)pts * (float)pt;
+            float angle = initialAngle + (float)Math.PI / pts * pt;
             return new Vector3((float)Math.Sin(angle), (float)Math.Cos(angle), 0.0f);
         }
 
