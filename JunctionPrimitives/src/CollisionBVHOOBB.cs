@@ -83,10 +83,10 @@ namespace Junction.Primitives
 		/// <summary>
 		/// Makes a single leaf whose cached world box starts as the given box.
 		/// </summary>
-		public CollisionBVHOOBB(OOBB bs)
+		public CollisionBVHOOBB(OOBB bbx)
 		{
-			_bbx = bs;
-			_transbx = bs;
+			_bbx = bbx;
+			_transbx = bbx;
 			_IsLeaf = true;
 		}
 		public CollisionBVHOOBB(OOBB bbx, int depth, int MaxTraversalDepth, float MinLeafNodeSize)
@@ -294,7 +294,7 @@ namespace Junction.Primitives
         //
         // Finds the *NEAREST* leaf box hit by the Ray 
         //
-        public static void IntersectsNearest(ref Ray r, ref CollisionBVHOOBB cn, ref Matrix w, ref float? result, ref OOBB resultbs)
+        public static void IntersectsNearest(ref Ray r, ref CollisionBVHOOBB cn, ref Matrix w, ref float? result, ref OOBB resultbx)
         {
             // The ref on cn lets the children be passed in place; cn itself is never reassigned.
             if (cn == null) { return; }
@@ -308,8 +308,8 @@ namespace Junction.Primitives
 
             if (cn.IsLeaf == false)
             {
-                CollisionBVHOOBB.IntersectsNearest(ref r, ref cn._L, ref w, ref result, ref resultbs);
-                CollisionBVHOOBB.IntersectsNearest(ref r, ref cn._R, ref w, ref result, ref resultbs);
+                CollisionBVHOOBB.IntersectsNearest(ref r, ref cn._L, ref w, ref result, ref resultbx);
+                CollisionBVHOOBB.IntersectsNearest(ref r, ref cn._R, ref w, ref result, ref resultbx);
             }
             else
             {
@@ -319,17 +319,17 @@ namespace Junction.Primitives
                     if (fret < result)
                     {
                         result = fret;
-                        resultbs = cn.MyOOBB;
+                        resultbx = cn.MyOOBB;
                     }
                 }
                 else
                 {
                     result = fret;
-                    resultbs = cn.MyOOBB;
+                    resultbx = cn.MyOOBB;
                 }
             }
         }
-        public static void Intersects(ref Ray r, ref CollisionBVHOOBB cn, ref Matrix w, ref float? result, ref OOBB resultbs)
+        public static void Intersects(ref Ray r, ref CollisionBVHOOBB cn, ref Matrix w, ref float? result, ref OOBB resultbx)
         {
             if (cn == null) { return; }
             // The first leaf reached, left before right, ends the search; it is not the nearest
@@ -343,16 +343,16 @@ namespace Junction.Primitives
 
             if (cn.IsLeaf == false)
             {
-                CollisionBVHOOBB.Intersects(ref r, ref cn._L, ref w, ref result, ref resultbs);
-                CollisionBVHOOBB.Intersects(ref r, ref cn._R, ref w, ref result, ref resultbs);
+                CollisionBVHOOBB.Intersects(ref r, ref cn._L, ref w, ref result, ref resultbx);
+                CollisionBVHOOBB.Intersects(ref r, ref cn._R, ref w, ref result, ref resultbx);
             }
             else
             {
                 result = fret;
-                resultbs = cn.MyOOBB;
+                resultbx = cn.MyOOBB;
             }
         }
-        public static void Intersects(ref Vector3 v, ref CollisionBVHOOBB cn, ref Matrix w, ref bool result, ref OOBB resultbs)
+        public static void Intersects(ref Vector3 v, ref CollisionBVHOOBB cn, ref Matrix w, ref bool result, ref OOBB resultbx)
         {
             if (cn == null) { return; }
             // result must be false before the first call; any true value skips the whole search.
@@ -365,13 +365,13 @@ namespace Junction.Primitives
 
             if (cn.IsLeaf == false)
             {
-                CollisionBVHOOBB.Intersects(ref v, ref cn._L, ref w, ref result, ref resultbs);
-                CollisionBVHOOBB.Intersects(ref v, ref cn._R, ref w, ref result, ref resultbs);
+                CollisionBVHOOBB.Intersects(ref v, ref cn._L, ref w, ref result, ref resultbx);
+                CollisionBVHOOBB.Intersects(ref v, ref cn._R, ref w, ref result, ref resultbx);
             }
             else
             {
                 result = fret;
-                resultbs = cn.MyOOBB;
+                resultbx = cn.MyOOBB;
             }
         }
 

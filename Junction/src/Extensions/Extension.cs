@@ -315,9 +315,9 @@ namespace Junction.Extensions
 		/// </summary>
 		public static Vector2 CenterRelative(this Rectangle value, Rectangle other)
 		{
-			Vector2 min = value.Dimensions ().ToVector2 ();
-			Vector2 max = other.Dimensions ().ToVector2 ();
-			return ((max - min) / 2) + other.Location.ToVector2 ();
+			Vector2 size = value.Dimensions ().ToVector2 ();
+			Vector2 otherSize = other.Dimensions ().ToVector2 ();
+			return ((otherSize - size) / 2) + other.Location.ToVector2 ();
 		}	
 		public static Rectangle Shift(this Rectangle value, Point p)
 		{
